@@ -26,6 +26,10 @@ public class FacebookButtonScript : MonoBehaviour {
 	}
 
 	private void signInChanged(string platform, bool signedIn) {
+		if (platform != "FACEBOOK") {
+			return;
+		}
+
 		if (signedIn == false) {
 			if (buttonType == FacebookButtonTypeEnum.SignInOut) {
 				text.text									= GameManager.GetText ("SignIn");
@@ -62,6 +66,6 @@ public class FacebookButtonScript : MonoBehaviour {
 	}
 
 	public void startSignin() {
-		text.text									= GameManager.GetText ("SingningIn");
+		text.text									= GameManager.GetText ("SigningIn");
 	}
 } // end: class FacebookButtonScript

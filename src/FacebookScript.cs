@@ -69,6 +69,7 @@ public class FacebookScript : MonoBehaviour {
 	private void OnInitComplete()    {
 		if (!FB.IsLoggedIn) {
 			Debug.Log("Facebook: Do Login");
+			signinButton.GetComponent<FacebookButtonScript>().startSignin();
 			
 			FB.Login("public_profile,publish_actions,user_friends", LoginCallback);
 		}
@@ -109,6 +110,7 @@ public class FacebookScript : MonoBehaviour {
     	
 	    PlayerPrefs.SetInt("doFacebookAutoSignin", 1);
 	    PlayerPrefs.Save();
+			EventDispatcher.SocialSignIn("FACEBOOK", true);
 
 			OnInitComplete();
 		}
@@ -119,6 +121,7 @@ public class FacebookScript : MonoBehaviour {
     	
 	    PlayerPrefs.SetInt("doFacebookAutoSignin", 0);
 	    PlayerPrefs.Save();
+			EventDispatcher.SocialSignIn("FACEBOOK", false);
 			
 			if (!autoSignin) {
 				popupScript.closeModalPopup("FacebookSigninDialog");

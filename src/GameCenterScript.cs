@@ -58,12 +58,14 @@ public class GameCenterScript : MonoBehaviour {
 		Debug.Log("GameCenter Authenticate.");
 
 		isAuthenticating	= true;
+		signinButton.GetComponent<SocialButtonScript>().startSignin();
 		
 	  Social.localUser.Authenticate((bool success) => {
 		if (success) {
 	  					Debug.Log("Authenticated");
 	  					PlayerPrefs.SetInt("doGameCenterAutoSignin", 1);
 	  					PlayerPrefs.Save();
+	  					EventDispatcher.SocialSignIn("GAMECENTER", true);
 
 	  					if (popupScript.currentModalPopup == "GameCenterSigninDialog" &&
 	  				  GameManager.currentGameState == GameManager.GameState.Start) {
@@ -93,11 +95,12 @@ public class GameCenterScript : MonoBehaviour {
 }
 
 	/// <summary>
-	/// Only turns off auto sign-in and closes the dialog. Social is not called.
+	/// Only turns off auto sign-in, reports the sign-out and closes the dialog. Social is not called.
 	/// </summary>
 	public void signOut() {
   	PlayerPrefs.SetInt("doGameCenterAutoSignin", 0);
   	PlayerPrefs.Save();
+  	EventDispatcher.SocialSignIn("GAMECENTER", false);
 
     popupScript.closeModalPopup("GameCenterDialog");
 	}

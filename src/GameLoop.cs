@@ -1,7 +1,19 @@
 using UnityEngine;
 
+public delegate void GameStateEventHandler(GameManager.GameState newGameState);
+public delegate void PopupStateEventHandler(GameManager.PopupState newPopupState);
+public delegate void HelmetsUpdatedEventHandler();
+public delegate void ElectrocuteEventHandler();
+public delegate void SocialSignInEventHandler(string platform, bool signedIn);
+public delegate void SoundOnOffEventHandler();
+public delegate void AdmobInterstitialEventHandler(GameManager.AdmobState newState);
+public delegate void AdmobBannerEventHandler(GameManager.AdmobState newState);
+public delegate void ModalWaitEventHandler(bool isOn);
+public delegate void GameUnlockedEventHandler(bool isUnlocked);
+
 /// <summary>
-/// Events without a null check here throw if nothing is subscribed when raised.
+/// Events without a null check here throw if nothing is subscribed when raised; the scene always
+/// subscribes to those.
 /// </summary>
 public static class EventDispatcher {
 	public static event GameStateEventHandler GameStateChangedEvent;
@@ -24,7 +36,9 @@ public static class EventDispatcher {
 	}
 
 	public static void PopupStateChange(GameManager.PopupState newPopupState) {
-		PopupStateChangedEvent(newPopupState);
+		if(PopupStateChangedEvent != null && PopupStateChangedEvent.GetInvocationList().Length > 0) {
+			PopupStateChangedEvent(newPopupState);
+		}
 
 		GameManager.currentPopupState = newPopupState;
 	}
@@ -71,7 +85,9 @@ public static class EventDispatcher {
 			GameManager.helmetsBought = 1;
 		}
 
-		GameUnlockedEvent(isUnlocked);
+		if(GameUnlockedEvent != null && GameUnlockedEvent.GetInvocationList().Length > 0) {
+			GameUnlockedEvent(isUnlocked);
+		}
 	}
 }
 
@@ -93,5 +109,7 @@ public class GameLoop : MonoBehaviour {
 		EventDispatcher.SoundOnOff();
 
 		GameManager.resetHelmets();
+
+		EventDispatcher.GameStateChange(GameManager.GameState.Start);
 	}
 }

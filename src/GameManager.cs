@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 public static class GameManager {
-	public enum GameState {Splash=0, Start=1, Pause=2, Play=3, Win=4, Dying=5, Die=6}
+	public enum GameState {Splash=0, Start=1, Pause=2, Play=3, Win=4, Dying=5, Die=6, StartGame=7}
 	public static GameState currentGameState;
 	public enum PopupState {Open, Closed}
 	public static PopupState currentPopupState = PopupState.Closed;

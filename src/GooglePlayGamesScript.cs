@@ -79,6 +79,7 @@ public class GooglePlayGamesScript : MonoBehaviour {
 		{
 			Debug.Log("GPG Authenticate.");
 			isAuthenticating = true;
+			signinButton.GetComponent<SocialButtonScript>().startSignin();
 			PlayGamesPlatform.Instance.localUser.Authenticate( (bool success) =>
 			{
 				//handle success or failure
@@ -88,6 +89,7 @@ public class GooglePlayGamesScript : MonoBehaviour {
 					
 					PlayerPrefs.SetInt("doGooglePlayAutoSignin",1);
 					PlayerPrefs.Save();
+					EventDispatcher.SocialSignIn("GOOGLEPLAY",true);
 					
 					// The signed-in dialog replaces the sign-in dialog only if the user is still
 					// on it at the start screen when the callback arrives.
@@ -125,6 +127,7 @@ public class GooglePlayGamesScript : MonoBehaviour {
 		PlayerPrefs.Save();
 		
 		PlayGamesPlatform.Instance.SignOut();
+		EventDispatcher.SocialSignIn("GOOGLEPLAY",false);
 		
 		popupScript.closeModalPopup("GooglePlayDialog");
 	}

@@ -26,7 +26,7 @@ public class MusicScript : MonoBehaviour {
 	private void stateChanged()
 	{
 		// Before the game starts, toggling sound does not start the music.
-		if(GameManager.currentGameState != GameManager.GameState.None)
+		if(GameManager.currentGameState != GameManager.GameState.Splash)
 		{
 			if(GameManager.soundIsOn == true)
 			{
