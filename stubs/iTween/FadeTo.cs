@@ -18,6 +18,7 @@ public class Fade : MonoBehaviour {
 	private float elapsed = -1;
 
 	internal void begin(float alpha, float time, float delay) {
+		from = this.alpha(float.NaN);
 		to = alpha;
 		this.time = time;
 		this.delay = delay;
