@@ -87,7 +87,7 @@ public static class Commands {
 			&& new Rect(0, 0, Screen.width, Screen.height).Contains(centre(go.guiTexture.GetScreenRect())));
 	}
 
-	private static Vector2 centre(Rect area) {
+	public static Vector2 centre(Rect area) {
 		return new Vector2(area.x + area.width / 2, area.y + area.height / 2);
 	}
 

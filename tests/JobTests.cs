@@ -268,8 +268,7 @@ public class JobTests : GameTest {
 	public void Job21_buttons_answer_touch_and_mouse_cancel_on_drag_off_and_only_SoundOnOff_works_while_playing() {
 		load();
 		GUITexture start = find("GUI/Start/StartGame").guiTexture;
-		Rect area = start.GetScreenRect();
-		Vector2 centre = new Vector2(area.x + area.width / 2, area.y + area.height / 2);
+		Vector2 centre = Commands.centre(start.GetScreenRect());
 		Input.SetTouches(new Touch(centre, TouchPhase.Began));
 		Engine.Frame();
 		Assert.Equal(0.4f, start.color.r, 3);
