@@ -349,17 +349,15 @@ public class GUIButtonScript : MonoBehaviour {
 		case "UpgradeDoneClose":
 			soundFXScript.playSound("pickup");
 			GameManager.resetHelmets();
-			if(GameManager.currentGameState == GameManager.GameState.Start) {
-				popupScript.closeModalPopup("UpgradeDoneDialog");
-			} else {
+			popupScript.closeModalPopup("UpgradeDoneDialog");
+			if(GameManager.currentGameState != GameManager.GameState.Start) {
 				nextLevel();
 			}
 			break;
 		case "UpgradeErrorClose":
 			soundFXScript.playSound("jump");
-			if(GameManager.currentGameState == GameManager.GameState.Start) {
-				popupScript.closeModalPopup("UpgradeErrorDialog");
-			} else {
+			popupScript.closeModalPopup("UpgradeErrorDialog");
+			if(GameManager.currentGameState != GameManager.GameState.Start) {
 				nextLevel();
 			}
 			break;

@@ -149,7 +149,11 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void Job11_the_upgrade_stays_unpaid_at_the_store_unless_a_test_pays() {
-		load();
+		PlayerPrefs.SetInt("Rate", 2);
+		load("14|1;1;-1;-1|1;1;-1;0|");
+		Assert.Contains("modal=UpgradeDialog", run("click StartGame", "wait 0.6", "hit Goal", "click NextWin"));
+		Assert.StartsWith("state=Start level=15 helmets=3 popup=Closed modal=-", run("click DoUpgrade", "wait 1", "click UpgradeErrorClose"));
+		Assert.False(find("GUI/Dialogs/UpgradeErrorDialog").activeSelf);
 		run("click ShowUpgradeDialog", "click DoUpgrade");
 		Assert.Equal("(0.50, 0.50, 0.00)", position("GUI/BeachBall"));
 		Assert.Contains("modal=UpgradeErrorDialog", run("wait 1"));
@@ -162,7 +166,7 @@ public class JobTests : GameTest {
 		Billing.Store.paid = true;
 		Assert.Contains("modal=UpgradeDoneDialog", run("click ShowUpgradeDialog", "click DoUpgrade", "wait 1"));
 		Assert.True(GameManager.isGameUnlocked);
-		Assert.Contains("helmets=1 popup=Closed modal=-", run("click UpgradeDoneClose"));
+		Assert.Contains("helmets=4 popup=Closed modal=-", run("click UpgradeDoneClose"));
 	}
 
 	[Fact]
