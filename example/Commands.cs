@@ -1,5 +1,6 @@
 // The host's commands, one a line: what a player does to the game, each followed by the status line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -27,13 +28,19 @@ public static class Commands {
 				Engine.Frame();
 				break;
 			case "touch":
-				if((target = button(argument)) == null) {
-					return argument + ": no such button on the screen\n" + Status();
+				string[] touch = argument.Split(' ');
+				Vector2 point;
+				if(touch[0] == "off") {
+					point = offButtons();
+				} else if((target = button(touch[0])) != null) {
+					point = centre(target.guiTexture.GetScreenRect());
+				} else {
+					return touch[0] + ": no such button on the screen\n" + Status();
 				}
-				Input.SetTouches(new Touch(centre(target.guiTexture.GetScreenRect()), TouchPhase.Began));
-				Engine.Frame();
-				Input.SetTouches(new Touch(centre(target.guiTexture.GetScreenRect()), TouchPhase.Ended));
-				Engine.Frame();
+				foreach(string phase in touch.Length > 1 ? touch.Skip(1) : new[] {"began", "ended"}) {
+					Input.SetTouches(new Touch(point, (TouchPhase)Enum.Parse(typeof(TouchPhase), phase, true)));
+					Engine.Frame();
+				}
 				break;
 			case "hit":
 				if((target = nearest(argument)) == null) {
@@ -46,15 +53,25 @@ public static class Commands {
 				if((target = Find(argument)) == null) {
 					return argument + ": no such object\n" + Status();
 				}
-				string shown = argument + " active=" + target.activeSelf + " position=" + target.transform.localPosition;
+				string shown = argument + " active=" + target.activeSelf + " position=" + target.transform.localPosition + " rotation=" + rotation(target.transform);
 				if(target.guiText != null) {
-					shown += " text=\"" + target.guiText.text.Replace("\n", "|") + "\" color=" + target.guiText.color;
+					shown += " text=\"" + target.guiText.text.Replace("\n", "|") + "\" color=" + target.guiText.color + " size=" + target.guiText.fontSize;
 				} else if(target.guiTexture != null) {
-					shown += " color=" + target.guiTexture.color;
+					shown += " color=" + target.guiTexture.color + " inset=" + target.guiTexture.pixelInset;
+				}
+				Animator animator = target.GetComponent<Animator>();
+				if(animator != null) {
+					shown += " animator=" + (animator.runtimeAnimatorController == null ? "-" : animator.runtimeAnimatorController.name);
+					foreach(KeyValuePair<string, int> parameter in animator.integers) {
+						shown += " " + parameter.Key + "=" + parameter.Value;
+					}
+					if(animator.isPlayingBack) {
+						shown += " playing";
+					}
 				}
 				return shown + "\n" + Status();
 			default:
-				return "commands: wait S, tap, click NAME, touch NAME, hit NAME, show PATH\n" + Status();
+				return "commands: wait S, tap, click NAME, touch NAME [PHASE], hit NAME, show PATH\n" + Status();
 		}
 		return Status();
 	}
@@ -87,7 +104,24 @@ public static class Commands {
 			&& new Rect(0, 0, Screen.width, Screen.height).Contains(centre(go.guiTexture.GetScreenRect())));
 	}
 
-	public static Vector2 centre(Rect area) {
+	/// <summary>
+	/// The first point of the screen, from the lower left, that no active button covers.
+	/// </summary>
+	private static Vector2 offButtons() {
+		return Enumerable.Range(0, Screen.width * Screen.height).Select(i => new Vector2(i % Screen.width, i / Screen.width))
+			.First(point => !Engine.objects.Any(go => go.GetComponent<GUIButtonScript>() != null && go.guiTexture.HitTest(point)));
+	}
+
+	/// <summary>
+	/// The angle about z in whole degrees, 0 to 359.
+	/// </summary>
+	private static int rotation(Transform t) {
+		Quaternion q = t.localRotation;
+		double degrees = Math.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.y * q.y + q.z * q.z)) * 180 / Math.PI;
+		return ((int)Math.Round(degrees) % 360 + 360) % 360;
+	}
+
+	private static Vector2 centre(Rect area) {
 		return new Vector2(area.x + area.width / 2, area.y + area.height / 2);
 	}
 

@@ -116,6 +116,7 @@ public class JobTests : GameTest {
 		load("15|1;1;-1;-1|1;1;-1;0|");
 		Assert.Equal("state=Win level=16 helmets=3 popup=Closed modal=- caption=\"LEVEL 15\" music=victory", run("wait 1", "click StartGame", "hit Goal"));
 		Assert.Equal(1, animState("Game/Level/cache1/object0", "AnimationState"));
+		Assert.Equal(0, animState("Game/Level/cache0/object0", "AnimationState"));
 		Assert.True(find("GUI/Dialogs/LevelWonDialog").activeSelf);
 		Assert.StartsWith("16|", PlayerPrefs.GetString("LevelData", string.Empty));
 		Assert.Contains("Google Play Games: YOUR_LEADERBOARD_ID 15", output.ToString());
@@ -272,16 +273,11 @@ public class JobTests : GameTest {
 	public void Job21_buttons_answer_touch_and_mouse_cancel_on_drag_off_and_only_SoundOnOff_works_while_playing() {
 		load();
 		GUITexture start = find("GUI/Start/StartGame").guiTexture;
-		Vector2 centre = Commands.centre(start.GetScreenRect());
-		Input.SetTouches(new Touch(centre, TouchPhase.Began));
-		Engine.Frame();
+		run("touch StartGame began");
 		Assert.Equal(0.4f, start.color.r, 3);
-		Input.SetTouches(new Touch(Vector2.zero, TouchPhase.Moved));
-		Engine.Frame();
+		run("touch off moved");
 		Assert.Equal(0.5f, start.color.r, 3);
-		Input.SetTouches(new Touch(centre, TouchPhase.Ended));
-		Engine.Frame();
-		Assert.StartsWith("state=Start", run());
+		Assert.StartsWith("state=Start", run("touch StartGame ended"));
 		Assert.StartsWith("state=Play", run("touch StartGame", "click NextLose"));
 		Assert.EndsWith("music=off", run("click SoundOnOff"));
 	}

@@ -2,6 +2,7 @@
 // game's scripts call. Art is a blank placeholder: a sprite, controller or sound is only a name.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine {
 	/// <summary>
@@ -50,6 +51,7 @@ namespace UnityEngine {
 	/// Keeps the integer parameters that the scripts set; a new controller starts with none.
 	/// </summary>
 	public class Animator : Behaviour {
+		private static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		private Dictionary<int, int> parameters = new Dictionary<int, int>();
 		private RuntimeAnimatorController controller;
 
@@ -68,7 +70,24 @@ namespace UnityEngine {
 			foreach(char c in name) {
 				hash = hash * 31 + c;
 			}
+			names[hash] = name;
 			return hash;
+		}
+
+		/// <summary>
+		/// For the host: the integer parameters set, by name, in the order first set.
+		/// </summary>
+		public IEnumerable<KeyValuePair<string, int>> integers {
+			get { return parameters.Select(parameter => new KeyValuePair<string, int>(names[parameter.Key], parameter.Value)); }
+		}
+
+		/// <summary>
+		/// A clone keeps its own parameters.
+		/// </summary>
+		internal override Object copy() {
+			Animator clone = (Animator)base.copy();
+			clone.parameters = new Dictionary<int, int>(parameters);
+			return clone;
 		}
 
 		public void SetInteger(int id, int value) {

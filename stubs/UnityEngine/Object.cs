@@ -18,7 +18,7 @@ namespace UnityEngine {
 			return Engine.instantiate((GameObject)original);
 		}
 
-		internal Object copy() {
+		internal virtual Object copy() {
 			return (Object)MemberwiseClone();
 		}
 	}
