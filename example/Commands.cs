@@ -65,7 +65,7 @@ public static class Commands {
 					foreach(KeyValuePair<string, int> parameter in animator.integers) {
 						shown += " " + parameter.Key + "=" + parameter.Value;
 					}
-					if(animator.isPlayingBack) {
+					if(animator.enabled) {
 						shown += " playing";
 					}
 				}

@@ -6,10 +6,10 @@ public class AnimationCullingScript : MonoBehaviour {
 	/// Animation plays only while a renderer of this object is seen by a camera.
 	/// </summary>
 	private void OnBecameVisible() {
-		gameObject.GetComponent<Animator>().StartPlayback();
+		gameObject.GetComponent<Animator>().enabled = true;
 	}
 
 	private void OnBecameInvisible() {
-		gameObject.GetComponent<Animator>().StopPlayback();
+		gameObject.GetComponent<Animator>().enabled = false;
 	}
 }

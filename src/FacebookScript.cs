@@ -171,16 +171,18 @@ public class FacebookScript : MonoBehaviour {
       var responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
       object obj = 0;
       
-      // The response is read as a JSON object. A "cancelled" key means the invite was dismissed,
-      // "request" that it was sent.
-      if (responseObject.TryGetValue ("cancelled", out obj)) {
+      // The response is read as a JSON object; other text is logged with the error. A
+      // "cancelled" key means the invite was dismissed, "request" that it was sent.
+      if (responseObject == null) {
+        Debug.Log("FB appRequestCallback Result:" + result.Text);
+        Debug.Log("FB appRequestCallback Error:" + result.Error);
+      } else if (responseObject.TryGetValue ("cancelled", out obj)) {
         Debug.Log("FB Invite cancelled");
       } else if (responseObject.TryGetValue ("request", out obj)) {
         Debug.Log("FB Invite \tsent");
       }
     } else {
-	  	Debug.Log("FB appRequestCallback Result:" + result.Text);
-	  	Debug.Log("FB appRequestCallback Error:" + result.Error);
+	  	Debug.Log("FB appRequestCallback Result: null");
 		}
   }
 

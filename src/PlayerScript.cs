@@ -100,6 +100,7 @@ public class PlayerScript : MonoBehaviour {
 
     if (newGameState == GameManager.GameState.Start) {
       jumps 							= 0;
+      isDashing 					= false;
     	GameManager.resetHelmets();
 	    transform.position 	= initPosition;
 			setAnimationState(0);

@@ -65,6 +65,10 @@ public class JobTests : GameTest {
 		Assert.Equal(0, animState("Game/Player", "PlayerAnimState"));
 		run("click StartGame", "hit WallTrigger");
 		Assert.Equal(4, animState("Game/Player", "PlayerAnimState"));
+		run("hit Burn", "wait 1.5");
+		Assert.Equal("(0.00, 0.00, 0.00)", position("Game/Player"));
+		run("click StartGame", "hit WallTrigger");
+		Assert.Equal(4, animState("Game/Player", "PlayerAnimState"));
 	}
 
 	[Fact]
@@ -288,13 +292,13 @@ public class JobTests : GameTest {
 		run("wait 0.4");
 		Assert.True(find("GUI/Tutorial/TapToStart").guiText.color.a < 1);
 		GameObject ball = find("Game/Level/cache1/object4");
-		Assert.True(ball.GetComponent<Animator>().isPlayingBack);
-		Assert.False(find("Game/Level/cache0/object4").GetComponent<Animator>().isPlayingBack);
 		Assert.NotEqual(0, ball.transform.localRotation.z);
 		Transform star = find("Game/Level/cache0/object2").transform;
 		float x = star.localPosition.x;
 		run("click StartGame", "hit Star", "wait 0.2");
 		Assert.True(star.localPosition.x > x + 0.4f);
+		run("wait 2");
+		Assert.False(ball.GetComponent<Animator>().enabled);
 		run("hit Burn", "wait 1");
 		x = star.localPosition.x;
 		run("wait 0.2");

@@ -55,8 +55,6 @@ namespace UnityEngine {
 		private Dictionary<int, int> parameters = new Dictionary<int, int>();
 		private RuntimeAnimatorController controller;
 
-		public bool isPlayingBack { get; private set; }
-
 		public RuntimeAnimatorController runtimeAnimatorController {
 			get { return controller; }
 			set {
@@ -98,14 +96,6 @@ namespace UnityEngine {
 			int value;
 			parameters.TryGetValue(id, out value);
 			return value;
-		}
-
-		public void StartPlayback() {
-			isPlayingBack = true;
-		}
-
-		public void StopPlayback() {
-			isPlayingBack = false;
 		}
 	}
 
