@@ -268,7 +268,7 @@ public class PlayerScript : MonoBehaviour {
 	  return;
 		}
 
-		(GameObject.Find("GUI").GetComponent<GUIElementsScript>() as GUIElementsScript).changeState(true);
+		GameObject.Find("GUI").GetComponent<GUIElementsScript>().changeState(true);
 
     isFlat 							= false;
     isFaceplanting 			= false;

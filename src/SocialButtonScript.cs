@@ -50,8 +50,8 @@ public class SocialButtonScript : MonoBehaviour {
 			{
 				// Grey shows that leaderboard and awards need a signed-in user; the icon is darker
 				// than the text.
-				text.color = new Color((float)105/(float)255,(float)105/(float)255,(float)105/(float)255);
-				icon.color = new Color((float)72/(float)255,(float)72/(float)255,(float)72/(float)255);
+				text.color = new Color(105f/255f,105f/255f,105f/255f);
+				icon.color = new Color(72f/255f,72f/255f,72f/255f);
 			}
 		}
 		else
@@ -59,8 +59,8 @@ public class SocialButtonScript : MonoBehaviour {
 			if(buttonType == SocialButtonTypeEnum.Leaderboard || buttonType == SocialButtonTypeEnum.Achievements)
 			{
 				// Red marks leaderboard and awards as usable once signed in.
-				text.color = new Color((float)204/(float)255,0,0);
-				icon.color = new Color((float)204/(float)255,0,0);
+				text.color = new Color(204f/255f,0,0);
+				icon.color = new Color(204f/255f,0,0);
 			}
 			else
 			{
