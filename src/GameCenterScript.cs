@@ -48,13 +48,7 @@ public class GameCenterScript : MonoBehaviour {
 	  return;
 	}
 
-	bool doSignIn 										= false;
-	
 	if (!Social.localUser.authenticated) {
-		doSignIn 													= true;
-	}
-
-	if (doSignIn) {
 		Debug.Log("GameCenter Authenticate.");
 
 		isAuthenticating	= true;

@@ -40,12 +40,7 @@ public class GooglePlayGamesScript : MonoBehaviour {
 	{
 		if(newGameState == GameManager.GameState.Win)
 		{
-			bool isAuthenticated = false;
 			if(PlayGamesPlatform.Instance.localUser.authenticated == true)
-			{
-				isAuthenticated = true;
-			}
-			if(isAuthenticated == true)
 			{
 				// The level number itself is reported as the score.
 				levelWon(GameManager.currentLevel);
@@ -68,14 +63,9 @@ public class GooglePlayGamesScript : MonoBehaviour {
 		{
 			return;
 		}
-		bool isAuthenticated = false;
 		// Authentication runs only when the platform is not yet signed in; otherwise control goes
 		// to the else branch.
 		if(PlayGamesPlatform.Instance.IsAuthenticated() == false)
-		{
-			isAuthenticated = true;
-		}
-		if(isAuthenticated == true)
 		{
 			Debug.Log("GPG Authenticate.");
 			isAuthenticating = true;
