@@ -182,7 +182,6 @@ public class GooglePlayGamesScript : MonoBehaviour {
 	{
 		// 100 marks the award as fully unlocked.
 		PlayGamesPlatform.Instance.ReportProgress(id,100,(bool success) => {
-			success = success;
 		});
 	}
 	
