@@ -106,9 +106,9 @@ public static class GameManager {
 		string[] vals;
 		TextAsset textAsset = (TextAsset)Resources.Load("translations");
 		string[] textAssetRows = textAsset.text.Split('\n');
-		foreach(string srt in textAssetRows) {
-			if(srt.Trim() != string.Empty) {
-				vals = srt.Split('\t');
+		foreach(string row in textAssetRows) {
+			if(row.Trim() != string.Empty) {
+				vals = row.Split('\t');
 				// Eight slots; lines with more than eight translation columns throw, and missing
 				// ones stay null.
 				tr = new string[8];
